@@ -1,0 +1,16 @@
+using SolneDex.Models.Questions;
+
+namespace SolneDex.ViewModels
+{
+	public static class TextDataViewModel
+	{
+		/// <summary>
+		/// Returns null when no text exists for the tag, rather than throwing.
+		/// </summary>
+		public static string GetText(string tag)
+		{
+			var text = TextData.GetFirstOrDefault(tag);
+			return text?.Text;
+		}
+	}
+}
