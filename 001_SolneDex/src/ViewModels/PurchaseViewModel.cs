@@ -7,7 +7,7 @@ namespace SolneDex.ViewModels
 {
     public class PurchaseViewModel : ViewModel
     {
-        private async void GetPurchasesButton_Clicked(object sender, EventArgs e)
+        public async void GetPurchasesButton_Clicked(object sender, EventArgs e)
         {
             // Fixed test product identifier reserved by Google Play billing.
             var productId = "android.test.purchased";

@@ -2,8 +2,6 @@ namespace SolneDex.ViewModels
 {
     using System;
     using System.Linq;
-    using SolneDex.Pages;
-    using SolneDex.Pages.Quests;
     using Xamarin.Forms;
 
     public class ReligiousViewModel : ViewModel

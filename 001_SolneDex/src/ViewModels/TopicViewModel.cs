@@ -63,7 +63,7 @@ namespace SolneDex.ViewModels
 			base.OnRefreshing(isInitializing);
 			// Five or fewer earned medals give level 1, six or more give level 3; level 2 is never
 			// produced here.
-			Level = ScoreSet.Medals.Count(medal => medal.MedalType != Medals.None) < 6 ? 1 : 3;
+			Level = ScoreSet.Medals.Count(medal => medal.MedalType != MedalType.None) < 6 ? 1 : 3;
 
 			// The study page check runs only on initialization; HasStudyPage stays false until the
 			// awaited check finishes.
