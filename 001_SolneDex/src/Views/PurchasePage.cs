@@ -9,6 +9,14 @@ namespace SolneDex.Views
 		{
 			// Builds the XAML layout; child views exist only after this call.
 			InitializeComponent();
+			BindingContext = ViewModel;
+		}
+
+		public global::SolneDex.ViewModels.PurchaseViewModel ViewModel { get; } = new global::SolneDex.ViewModels.PurchaseViewModel();
+
+		void PurchaseButton_Clicked(object sender, global::System.EventArgs e)
+		{
+			ViewModel.GetPurchasesButton_Clicked(sender, e);
 		}
 	}
 }
