@@ -70,6 +70,16 @@ namespace SolneDex.Tests
         public string AddUser(string name, string sex = "Female", string program = "Arithmetic", string group = "")
             => Do("tap Add User", "type 1 " + name, "tap " + sex, "tap " + program, "type 2 " + group, "type 3 12345", "type 4 2001", "tap Create");
 
+        ViewModels.QuizViewModel Quiz => (ViewModels.QuizViewModel)Screen.PageOnScreen.BindingContext;
+
+        /// <summary>Answers every question of the quiz on screen, the first `right` of them rightly.</summary>
+        public string AnswerAll(int right)
+        {
+            for (var i = 0; i < 12; i++)
+                Do("tap " + Quiz.CurrentQuestion.Answers.First(answer => answer.IsCorrect == i < right).Text, "tap Next");
+            return Text;
+        }
+
         public void Dispose()
         {
             Screen.Dispose();
