@@ -110,6 +110,15 @@ namespace Host
             }
         }
 
+        /// <summary>Runs one piece of work now, on this loop's thread and context.</summary>
+        public T Invoke<T>(Func<T> work)
+        {
+            var result = default(T);
+            Add(TimeSpan.Zero, () => result = work(), false);
+            Run(TimeSpan.Zero);
+            return result;
+        }
+
         /// <summary>Runs work until nothing but timers has come for 60 ms, at most 10 s.</summary>
         public void Settle() => Run(TimeSpan.FromSeconds(10), TimeSpan.FromMilliseconds(60));
     }

@@ -49,6 +49,8 @@ namespace Host
             DeviceFiles.DataDirectory = dataDirectory;
             var screen = new Screen();
             Device.PlatformServices = new PlatformServices(screen.Loop);
+            // Animations tick on this screen's loop, not on that of an earlier screen in this process.
+            Ticker.SetDefault(null);
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, SystemResources>();
             DependencyService.Register<IFileHelper, DeviceFiles>();
@@ -110,12 +112,13 @@ namespace Host
                 case "tap":
                     return Tap(rest);
                 case "type":
-                    return Input<Entry>(rest, (entry, text) => { entry.Text = text; return true; });
+                    return Input<Entry>(rest, (entry, text) => { ((IElementController)entry).SetValueFromRenderer(Entry.TextProperty, text); return true; });
                 case "pick":
                     return Input<Picker>(rest, (picker, text) =>
                     {
                         var index = picker.Items.IndexOf(text);
-                        picker.SelectedIndex = index >= 0 ? index : picker.SelectedIndex;
+                        if (index >= 0)
+                            ((IElementController)picker).SetValueFromRenderer(Picker.SelectedIndexProperty, index);
                         return index >= 0;
                     });
                 case "slide":
@@ -123,7 +126,7 @@ namespace Host
                     {
                         if (!double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out var value))
                             return false;
-                        slider.Value = value;
+                        ((IElementController)slider).SetValueFromRenderer(Slider.ValueProperty, value);
                         return true;
                     });
                 case "menu":
@@ -211,7 +214,7 @@ namespace Host
             for (var i = 0; i < 20; i++)
             {
                 Loop.Settle();
-                if (!Update())
+                if (!Loop.Invoke(Update))
                     return;
             }
         }
@@ -394,6 +397,8 @@ namespace Host
                 lines.AddRange(Lines(child));
             if (element is StackLayout stack && stack.Orientation == StackOrientation.Horizontal && lines.Count > 1)
                 lines = new List<string> { string.Join("  ", lines) };
+            else if (element is Layout && lines.Count > 1 && lines.All(line => line.StartsWith("(image ")))
+                lines = new List<string> { string.Join(" ", lines) };
             if (element is View view && view.BindingContext is SelectableWrapper wrapper && wrapper.IsSelected && lines.Count > 0
                 && view.Parent?.Parent is SelectableItemsControl)
                 lines[0] = "* " + lines[0];

@@ -60,8 +60,8 @@ namespace SolneDex.Tests
         /// <summary>Waits up to 15 s for the screen to show text.</summary>
         public string WaitFor(string text)
         {
-            for (var i = 0; i < 150 && !Text.Contains(text); i++)
-                Do("wait 100");
+            for (var i = 0; i < 75 && !Text.Contains(text); i++)
+                Do("wait 200");
             Assert.Contains(text, Text);
             return Text;
         }

@@ -24,7 +24,6 @@ namespace SolneDex.ViewModels
                 // the refresh then re-reads the getter.
                 if (this.SelectedBasicProgram != value)
                 {
-                    this.NotifyPropertyChanged("SelectedBasicProgram");
                     this.OnSelectedBasicProgramChanged(value);
                 }
             }
