@@ -25,9 +25,10 @@ namespace SolneDex.Tests
             public bool IsBypassed(Uri host) => false;
         }
 
-        public static LeaderboardServer.Server Leaderboard { get; private set; } = new LeaderboardServer.Server();
+        /// <summary>A new leaderboard for each phone.</summary>
+        public static LeaderboardServer.Server Leaderboard { get; private set; }
 
-        public static int LeaderboardPort { get; set; } = Leaderboard.Port;
+        public static int LeaderboardPort { get; set; }
 
         static Phone()
         {
@@ -39,6 +40,8 @@ namespace SolneDex.Tests
         public Phone()
         {
             Data = Path.Combine(Path.GetTempPath(), "solnedex-test-" + Guid.NewGuid().ToString("N"));
+            Leaderboard = new LeaderboardServer.Server();
+            LeaderboardPort = Leaderboard.Port;
             Console.SetOut(Output);
             Screen = Screen.Start(Data);
             Text = Screen.Render();
@@ -80,9 +83,13 @@ namespace SolneDex.Tests
             return Text;
         }
 
+        /// <summary>Sends a request to the leaderboard as the app would, for players of other phones.</summary>
+        public static string Post(string json) => Leaderboard.Answer("/leader2.php?param=" + Uri.EscapeDataString(json));
+
         public void Dispose()
         {
             Screen.Dispose();
+            Leaderboard.Dispose();
             Console.SetOut(console);
             Assert.Empty(Screen.Loop.Errors);
         }

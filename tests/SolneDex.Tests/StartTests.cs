@@ -17,5 +17,15 @@ namespace SolneDex.Tests
                 Assert.Equal(0, Database.QuestionsConnection.ExecuteScalar<int>("SELECT count(*) FROM sqlite_master WHERE name LIKE 'fiat_%'"));
             }
         }
+
+        [Fact]
+        public void AFailedStartEndsOnTheErrorPage()
+        {
+            var data = Path.Combine(Path.GetTempPath(), "solnedex-test-" + System.Guid.NewGuid().ToString("N"));
+            // A folder where the content copy should go makes the copy fail.
+            Directory.CreateDirectory(Path.Combine(data, "content.db"));
+            using (var screen = Host.Screen.Start(data))
+                Assert.StartsWith("== Exception during App.OnStart ==", screen.Render());
+        }
     }
 }
