@@ -15,6 +15,7 @@ namespace SolneDex.Tests
             {
                 phone.AddUser("Ann");
                 Database.UsersConnection.Insert(new User { UserName = "Bob", Sex = "M" });
+                Database.UsersConnection.Insert(new UserSettings("Bob") { Volume = 0.3 });
                 phone.Do("menu", "tap Log Out");
                 Assert.Contains("Ann\nBob", phone.Text);
                 phone.Do("tap Bob");
@@ -22,6 +23,8 @@ namespace SolneDex.Tests
                 Assert.Contains("picker 1: World Geography", phone.Text);
                 Assert.Equal("geography", Database.UsersConnection.Find<User>("Bob").ActiveProgram);
                 Assert.Equal("Bob", SessionViewModel.GlobalSession.User.Name);
+                SessionViewModel.GlobalSession.PlaySuccess();
+                Assert.EndsWith("[sound] fs_sound_correct.mp3 volume 0.3\n", phone.Output.ToString());
             }
         }
 

@@ -9,7 +9,6 @@ namespace SolneDex.Views
 		{
 			// Builds the XAML layout; child views exist only after this call.
 			InitializeComponent();
-			BindingContext = ViewModel;
 		}
 
 		public global::SolneDex.ViewModels.PurchaseViewModel ViewModel { get; } = new global::SolneDex.ViewModels.PurchaseViewModel();
