@@ -28,6 +28,27 @@ namespace SolneDex.Tests
             }
         }
 
+        [Fact]
+        public void EveryQuestQuizAndReviewQuizOfTheContentHasTwelveQuestionsOfFourDistinctAnswers()
+        {
+            using (var phone = new Phone())
+            {
+                phone.AddUser("Ann");
+                foreach (var program in SessionViewModel.GlobalSession.ProgramChoices)
+                {
+                    SessionViewModel.GlobalSession.User.SetCurrentProgram(program);
+                    var quizzes = new[] { 0, 1000, 2000, 3000, 4000 }.Select(score => (QuizViewModel)new QuestQuizViewModel(new QuestProgramViewModel { Religious = new ReligiousViewModel(Sex.Male, score) }))
+                        .Concat(program.Model.GetTopics().Where(topic => topic.GetIsActive()).Select(topic => { var viewModel = new TopicViewModel(topic); viewModel.Refresh(); return new ReviewQuizViewModel(viewModel); }));
+                    foreach (var quiz in quizzes)
+                    {
+                        quiz.Refresh();
+                        Assert.Equal(12, quiz.Questions.Count);
+                        Assert.All(quiz.Questions, question => Assert.Equal(4, question.Answers.Select(answer => answer.Text).Distinct().Count()));
+                    }
+                }
+            }
+        }
+
         static QuestionViewModel Question(string where)
         {
             var question = new QuestionViewModel(Database.QuestionsConnection.Query<Question>("SELECT * FROM questions WHERE " + where).First());
@@ -91,7 +112,7 @@ namespace SolneDex.Tests
                 Phone.LeaderboardPort = port;
                 await QueueProcessor.Singleton.ProcessQueueAsync();
                 Assert.Equal(("Synced", 0), (QueueProcessor.Singleton.StatusName, Database.UsersConnection.Table<QueueItem>().Count()));
-                Assert.Contains("\"score\":1234", Phone.Post("{\"action\":\"get_leaderboard\",\"program\":\"math\",\"rank_scheme\":\"quest\",\"filter\":\"\"}"));
+                Assert.Contains("\"score\":1234", Phone.Post("{\"action\":\"get_leaderboard\",\"program\":\"math\",\"rank_scheme\":\"quest\",\"filter\":null}"));
 
                 Phone.Post("{\"action\":\"withdraw\",\"guid\":\"g-ann\"}");
                 user.EnqueueInfo();
