@@ -96,8 +96,8 @@ INSERT INTO fiat_questions VALUES ('arithmetic', 'addition', '0', 'ok', 'What is
 INSERT INTO fiat_questions VALUES ('arithmetic', 'addition', '0', 'ok', 'What is 4 + 1?', '5', NULL, NULL, 'custom', '4', '6', '7', '3', '10', '8');
 INSERT INTO fiat_questions VALUES ('arithmetic', 'addition', '0', 'ok', 'What is 2 + 4?', '6', NULL, NULL, 'custom', '8', '7', '9', '4', '16', '5');
 INSERT INTO fiat_questions VALUES ('arithmetic', 'addition', '0', 'ok', 'What is 6 + 8?', '14', NULL, NULL, 'custom', '17', '13', '12', '24', '19', '4');
-INSERT INTO fiat_questions VALUES ('arithmetic', 'addition', '0', 'ok', 'What is 6 + 8?', '14', NULL, NULL, 'custom', '24', '13', '17', '4', '15', '19');
-INSERT INTO fiat_questions VALUES ('arithmetic', 'addition', '0', 'ok', 'What is 2 + 9?', '11', NULL, NULL, 'custom', '10', '16', '1', '14', '13', '12');
+INSERT INTO fiat_questions VALUES ('arithmetic', 'addition', '0', 'ok', 'What is 3 + 7?', '10', NULL, NULL, 'custom', '9', '11', '12', '8', '13', '17');
+INSERT INTO fiat_questions VALUES ('arithmetic', 'addition', '0', 'ok', 'What is 5 + 8?', '13', NULL, NULL, 'custom', '12', '14', '15', '11', '18', '3');
 INSERT INTO fiat_questions VALUES ('arithmetic', 'addition', '1', 'ok', 'What is 35 + 61?', '96', NULL, NULL, 'custom', '98', '101', '94', '106', '86', '97');
 INSERT INTO fiat_questions VALUES ('arithmetic', 'addition', '1', 'ok', 'What is 86 + 45?', '131', NULL, NULL, 'custom', '129', '134', '133', '141', '132', '121');
 INSERT INTO fiat_questions VALUES ('arithmetic', 'addition', '1', 'ok', 'What is 51 + 64?', '115', NULL, NULL, 'custom', '105', '120', '125', '113', '114', '117');
@@ -114,8 +114,8 @@ INSERT INTO fiat_questions VALUES ('arithmetic', 'multiplication', '0', 'ok', 'W
 INSERT INTO fiat_questions VALUES ('arithmetic', 'multiplication', '0', 'ok', 'What is 3 × 5?', '15', NULL, NULL, 'custom', '5', '13', '18', '14', '20', '25');
 INSERT INTO fiat_questions VALUES ('arithmetic', 'multiplication', '0', 'ok', 'What is 2 × 2?', '4', NULL, NULL, 'custom', '7', '14', '6', '5', '3', '9');
 INSERT INTO fiat_questions VALUES ('arithmetic', 'multiplication', '0', 'ok', 'What is 5 × 5?', '25', NULL, NULL, 'custom', '26', '27', '24', '35', '23', '30');
-INSERT INTO fiat_questions VALUES ('arithmetic', 'multiplication', '0', 'ok', 'What is 3 × 5?', '15', NULL, NULL, 'custom', '17', '16', '13', '25', '14', '20');
-INSERT INTO fiat_questions VALUES ('arithmetic', 'multiplication', '0', 'ok', 'What is 3 × 5?', '15', NULL, NULL, 'custom', '16', '13', '17', '25', '18', '20');
+INSERT INTO fiat_questions VALUES ('arithmetic', 'multiplication', '0', 'ok', 'What is 2 × 7?', '14', NULL, NULL, 'custom', '16', '12', '15', '9', '21', '24');
+INSERT INTO fiat_questions VALUES ('arithmetic', 'multiplication', '0', 'ok', 'What is 3 × 6?', '18', NULL, NULL, 'custom', '16', '19', '21', '15', '9', '28');
 INSERT INTO fiat_questions VALUES ('arithmetic', 'multiplication', '1', 'ok', 'What is 8 × 4?', '32', NULL, NULL, 'custom', '33', '22', '37', '34', '42', '30');
 INSERT INTO fiat_questions VALUES ('arithmetic', 'multiplication', '1', 'ok', 'What is 4 × 4?', '16', NULL, NULL, 'custom', '18', '14', '21', '17', '15', '26');
 INSERT INTO fiat_questions VALUES ('arithmetic', 'multiplication', '1', 'ok', 'What is 3 × 2?', '6', NULL, NULL, 'custom', '9', '16', '4', '5', '7', '11');
