@@ -79,7 +79,9 @@ namespace SolneDex.Tests
                 Assert.StartsWith("== Edit Identity ==", phone.Text);
                 phone.Do("slide 1 0.5");
                 Assert.Contains("[sound] fs_sound_correct.mp3 volume 0.5", phone.Output.ToString());
-                phone.Do("type 1 Anna", "tap Save");
+                phone.Do("type 1 Anna", "type 3 1a", "tap Save");
+                Assert.Contains("!! Unable to Save User: Zip must be a valid integer.", phone.Text);
+                phone.Do("tap OK", "type 3 12345", "tap Save");
                 Assert.StartsWith("== SolneDex Quest ==", phone.Text);
                 Assert.Contains("Anna", phone.Text);
                 Assert.Contains("1500", phone.Text);

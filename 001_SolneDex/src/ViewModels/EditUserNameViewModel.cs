@@ -45,7 +45,15 @@ namespace SolneDex.ViewModels
             // Captured before Validate, which may overwrite Model.UserName with the trimmed new
             // name. The old value is needed to find the rows that still carry it.
             var oldUserName = Model.UserName;
-            Validate();
+            try {
+                Validate();
+            }
+            catch {
+                // A failed check must not leave the new name on Model, or the next save would
+                // see no rename and the rows under the old name would be left behind.
+                Model.UserName = oldUserName;
+                throw;
+            }
             // Users are linked across these four tables by user name, so a rename must update
             // every table or the user's settings and scores become detached.
             if (oldUserName != Model.UserName) {
@@ -66,11 +74,13 @@ namespace SolneDex.ViewModels
 
             var trimmedUserName = EditableName.Trim();
 
-            // The match ignores case, so "ann" and "Ann" count as the same name.
+            // The match ignores case, so "ann" and "Ann" count as the same name. The user's own row
+            // is left out, so a change of case alone is allowed.
             bool doesUserNameExist()
             {
                 var lowercaseUserName = trimmedUserName.ToLowerInvariant();
-                return Database.UsersConnection.Table<User>().Where(user => user.UserName.ToLower() == lowercaseUserName).FirstOrDefault() != null;
+                var ownUserName = Model.UserName;
+                return Database.UsersConnection.Table<User>().Where(user => user.UserName.ToLower() == lowercaseUserName && user.UserName != ownUserName).FirstOrDefault() != null;
             }
 
             // The limit applies after trimming, so surrounding spaces do not count toward the 20
