@@ -48,7 +48,7 @@ namespace SolneDex.Views
             catch(Exception e)
             {
                 await DisplayAlert("Failed to Generate Quiz", e.Message, "OK");
-                await Navigation.PopAsync();
+                await Navigation.PopModalAsync();
             }
         }
 
