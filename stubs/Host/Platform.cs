@@ -108,12 +108,15 @@ namespace Host
 
         public string DeploymentDirectory => Path.Combine(AppContext.BaseDirectory, "content");
 
-        /// <summary>Like the phone's, it leaves a file that is already there.</summary>
-        public Task CopyDeploymentFile(string deploymentSubPath, string toPath)
+        /// <summary>
+        /// Like the phone's, it leaves a file that is already there, and it copies asynchronously:
+        /// the caller's await returns to the main loop first.
+        /// </summary>
+        public async Task CopyDeploymentFile(string deploymentSubPath, string toPath)
         {
+            await Task.Yield();
             if (!File.Exists(toPath))
                 File.Copy(Path.Combine(DeploymentDirectory, deploymentSubPath), toPath);
-            return Task.CompletedTask;
         }
 
         public Task<bool> DeploymentFileExists(string deploymentSubPath) => Task.FromResult(File.Exists(Path.Combine(DeploymentDirectory, deploymentSubPath)));

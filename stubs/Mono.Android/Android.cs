@@ -1,6 +1,7 @@
 // Stand-in for the Xamarin.Android calls StudyPage makes (Mono.Android is not served here): a cache
 // folder under the system's temporary folder, and StartActivity printing the file and type that
-// Android would hand to a viewer app.
+// Android would hand to a viewer app. Like Android, it refuses an intent started from the
+// application context without the new-task flag.
 using System;
 
 namespace Android.App
@@ -27,6 +28,8 @@ namespace Android.Content
 
         public void StartActivity(Intent intent)
         {
+            if ((intent.Flags & ActivityFlags.NewTask) == 0)
+                throw new InvalidOperationException("Calling startActivity() from outside of an Activity context requires the FLAG_ACTIVITY_NEW_TASK flag.");
             Console.WriteLine($"[viewer] {intent.Data} ({intent.Type})");
         }
     }
@@ -43,6 +46,7 @@ namespace Android.Content
         public string Action { get; }
         public Android.Net.Uri Data { get; private set; }
         public string Type { get; private set; }
+        public ActivityFlags Flags { get; private set; }
 
         public Intent SetDataAndType(Android.Net.Uri data, string type)
         {
@@ -50,6 +54,18 @@ namespace Android.Content
             Type = type;
             return this;
         }
+
+        public Intent AddFlags(ActivityFlags flags)
+        {
+            Flags |= flags;
+            return this;
+        }
+    }
+
+    [Flags]
+    public enum ActivityFlags
+    {
+        NewTask = 0x10000000
     }
 }
 

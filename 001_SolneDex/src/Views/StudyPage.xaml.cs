@@ -68,6 +68,9 @@ namespace SolneDex.Views
         private async Task DisplayResource(WebNavigatingEventArgs e, string mimeType)
         {
             // Calculate the resource path, copy the resource out and try to display it in an external application.
+            // The web view reads Cancel when the handler returns at the first await, so it is set
+            // now; the web view never loads the resource itself.
+            e.Cancel = true;
             var resource = e.Url;
             // Keeps the path from "hclass" onward as the deployment-relative path; if the URL
             // lacks "hclass", IndexOf returns -1 and Substring throws outside the try block.
@@ -82,10 +85,9 @@ namespace SolneDex.Views
                 var pdfuri = Android.Net.Uri.FromFile(new Java.IO.File(copyPath));
                 var intent = new Android.Content.Intent(Android.Content.Intent.ActionView);
                 intent.SetDataAndType(pdfuri, mimeType);
+                // Started from the application context, not an activity, so it needs a new task.
+                intent.AddFlags(Android.Content.ActivityFlags.NewTask);
                 Android.App.Application.Context.StartActivity(intent);
-                // Navigation is cancelled only after the intent starts; on failure the web view
-                // still follows the link.
-                e.Cancel = true;
             }
             catch (Exception ex)
             {
@@ -100,11 +102,11 @@ namespace SolneDex.Views
 
         private void BackButton_Clicked(object sender, EventArgs eventArgs)
         {
-            debouncer.DoOnce(() => { if (webView.CanGoBack) webView.GoBack(); });
+            debouncer.DoOnce(() => { if (webView.CanGoBack) webView.GoBack(); else debouncer.Reset(); });
         }
         private void ForwardButton_Clicked(object sender, EventArgs eventArgs)
         {
-            debouncer.DoOnce(() => { if (webView.CanGoForward) webView.GoForward(); });
+            debouncer.DoOnce(() => { if (webView.CanGoForward) webView.GoForward(); else debouncer.Reset(); });
         }
     }
 }
