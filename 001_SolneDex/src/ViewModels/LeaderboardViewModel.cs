@@ -13,6 +13,7 @@ namespace SolneDex.ViewModels
         private LeaderboardItemViewModel selectedLeaderboardItem;
         private bool isLeaderboardRefreshing;
         private bool isNetworkError;
+        private int refreshNumber;
 
         /// <summary>
         /// SortOrderChoices and FilterChoices are fixed arrays. The Selected* getters use First,
@@ -126,7 +127,8 @@ namespace SolneDex.ViewModels
         
         /// <summary>
         /// This is async void, so Refresh returns before data arrives. Failures inside the try only
-        /// set IsNetworkError; nothing is rethrown.
+        /// set IsNetworkError; nothing is rethrown. Only the latest refresh sets the board, the error
+        /// and the spinner, so an earlier fetch that ends last changes nothing.
         /// </summary>
         protected override async void OnRefreshing(bool isInitializing)
         {
@@ -145,6 +147,7 @@ namespace SolneDex.ViewModels
             IsLeaderboardRefreshing = true;
             IsNetworkError = false;
 
+            var thisRefresh = ++refreshNumber;
             try
             {
                 // Queued uploads are sent before fetching, so the board includes this device's
@@ -153,6 +156,8 @@ namespace SolneDex.ViewModels
                 // true requests medal ordering. The group is passed only when filtering; null
                 // means all entries.
                 var items = await LeaderboardService.GetLeaderboard(SessionViewModel.GlobalSession.User.CurrentProgram.Model.ShortId, SortOrder == LeaderboardSortOrder.Medals, Filter == LeaderboardFilter.None ? null : SessionViewModel.GlobalSession.User.Model.Group1);
+                if (thisRefresh != refreshNumber)
+                    return;
                 Leaderboard = items.Select(model => new LeaderboardItemViewModel(model)).ToList();
                 // The user's own row is matched by name and is null when the user is not on the
                 // returned board.
@@ -162,12 +167,14 @@ namespace SolneDex.ViewModels
             catch (Exception)
             {
                 // Any failure, not only a network one, shows as a network error.
-                IsNetworkError = true;
+                if (thisRefresh == refreshNumber)
+                    IsNetworkError = true;
             }
             finally
             {
                 // The spinner is cleared on both success and failure.
-                IsLeaderboardRefreshing = false;
+                if (thisRefresh == refreshNumber)
+                    IsLeaderboardRefreshing = false;
             }
         }
 
