@@ -26,8 +26,8 @@ namespace SolneDex
             Unavailable
         }
 
-        private const string host = "http://leaderboard.example/";
-        private const string serviceUrl = "http://leaderboard.example/solnedex/leader2.php";
+        private const string host = "https://leaderboard.example/";
+        private const string serviceUrl = "https://leaderboard.example/solnedex/leader2.php";
 
         static HttpClient client;
 
@@ -111,8 +111,8 @@ namespace SolneDex
         private static async Task<string> GetResponseString(object parameter)
         {
             string paramAsString = JsonConvert.SerializeObject(parameter);
-            // Escaping here keeps the JSON braces and quotes valid in the URI.
-            paramAsString = Uri.EscapeUriString(paramAsString);
+            // Escaping here keeps the JSON valid in the URI, including '&', '#' and '+' in values.
+            paramAsString = Uri.EscapeDataString(paramAsString);
             var uri = new Uri(serviceUrl + "?param=" + paramAsString);
             using (var response = await client.GetAsync(uri))
             {

@@ -1,13 +1,18 @@
 // Replaces the online leaderboard web service (leader2.php), in memory. Written from the calls
 // LeaderboardService makes and the answers it parses: every call is a GET whose `param` is the
-// URL-escaped JSON of the request. It listens on a loopback port and takes the absolute-form
-// request line a client sends through a proxy, so the app reaches it by http_proxy.
+// URL-escaped JSON of the request. It listens on a loopback port as the proxy a client names in
+// https_proxy: it takes the client's CONNECT tunnel and answers only inside it, over TLS, as
+// leaderboard.example, with a self-signed certificate that it makes once and keeps in the user's
+// .NET certificate store, trusted in the user's root store, so the app's https URL stays.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
@@ -31,6 +36,36 @@ namespace LeaderboardServer
         readonly Dictionary<string, Player> players = new Dictionary<string, Player>();
         readonly Dictionary<(string Guid, string Program), Entry> entries = new Dictionary<(string, string), Entry>();
         readonly TcpListener listener;
+
+        static readonly X509Certificate2 certificate = LoadCertificate();
+
+        static X509Certificate2 LoadCertificate()
+        {
+            const string subject = "CN=leaderboard.example";
+            using (var my = new X509Store(StoreName.My, StoreLocation.CurrentUser))
+            using (var root = new X509Store(StoreName.Root, StoreLocation.CurrentUser))
+            {
+                my.Open(OpenFlags.ReadWrite);
+                root.Open(OpenFlags.ReadWrite);
+                var found = my.Certificates.Find(X509FindType.FindBySubjectDistinguishedName, subject, false)
+                    .FirstOrDefault(kept => kept.HasPrivateKey && kept.NotAfter > DateTime.Now.AddDays(1));
+                if (found == null)
+                {
+                    using (var key = RSA.Create(2048))
+                    {
+                        var request = new CertificateRequest(subject, key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+                        var names = new SubjectAlternativeNameBuilder();
+                        names.AddDnsName("leaderboard.example");
+                        request.CertificateExtensions.Add(names.Build());
+                        using (var made = request.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddYears(5)))
+                            found = X509CertificateLoader.LoadPkcs12(made.Export(X509ContentType.Pkcs12), null);
+                    }
+                    my.Add(found);
+                }
+                root.Add(X509CertificateLoader.LoadCertificate(found.RawData));
+                return found;
+            }
+        }
 
         public Server(int port = 0)
         {
@@ -63,19 +98,34 @@ namespace LeaderboardServer
 
         void Serve(TcpClient client)
         {
-            using (client)
-            using (var stream = client.GetStream())
+            string ReadRequestLine(Stream from)
             {
-                var reader = new StreamReader(stream, Encoding.ASCII);
-                var requestLine = reader.ReadLine() ?? "";
+                var reader = new StreamReader(from, Encoding.ASCII);
+                var line = reader.ReadLine() ?? "";
                 while (!string.IsNullOrEmpty(reader.ReadLine()))
                 {
+                }
+                return line;
+            }
+
+            using (client)
+            {
+                Stream stream = client.GetStream();
+                var requestLine = ReadRequestLine(stream);
+                if (requestLine.StartsWith("CONNECT ", StringComparison.Ordinal))
+                {
+                    var established = Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection established\r\n\r\n");
+                    stream.Write(established, 0, established.Length);
+                    var tls = new SslStream(stream);
+                    tls.AuthenticateAsServer(certificate);
+                    stream = tls;
+                    requestLine = ReadRequestLine(stream);
                 }
                 var parts = requestLine.Split(' ');
                 string body;
                 try
                 {
-                    body = parts.Length >= 2 && parts[0] == "GET" ? Answer(parts[1]) : "bad request";
+                    body = parts.Length >= 2 && parts[0] == "GET" && stream is SslStream ? Answer(parts[1]) : "bad request";
                 }
                 catch (Exception e)
                 {
@@ -85,6 +135,7 @@ namespace LeaderboardServer
                 var head = Encoding.ASCII.GetBytes($"HTTP/1.1 200 OK\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: {bytes.Length}\r\nConnection: close\r\n\r\n");
                 stream.Write(head, 0, head.Length);
                 stream.Write(bytes, 0, bytes.Length);
+                stream.Dispose();
             }
         }
 
@@ -95,9 +146,10 @@ namespace LeaderboardServer
             var start = target.IndexOf(key, StringComparison.Ordinal);
             if (start < 0)
                 return "missing param";
-            // The client escapes only what a URI cannot hold, so '&' may stand inside the JSON:
-            // everything after param= is the parameter.
-            var request = JObject.Parse(Uri.UnescapeDataString(target.Substring(start + key.Length)));
+            // Read as a web server reads a query: the value ends at '&', and '+' is a space.
+            var end = target.IndexOf('&', start);
+            var value = target.Substring(start + key.Length, (end < 0 ? target.Length : end) - start - key.Length);
+            var request = JObject.Parse(Uri.UnescapeDataString(value.Replace('+', ' ')));
             var guid = (string)request["guid"];
             lock (gate)
             {
