@@ -51,6 +51,10 @@ namespace ItemsControl
 
             }
          }
+         else
+         {
+            Content = null;
+         }
       }
    }
 }

@@ -38,12 +38,17 @@ namespace ItemsControl
 
       private void UpdateSelection(object oldSelectedObject, object newSelectedObject)
       {
+         // With no items source there are no children to flag.
+         if (ItemsSource == null)
+            return;
          if (oldSelectedObject != null)
          {
             // IndexOf finds the first equal item, so with duplicates only the first child is
             // flagged.
+            // While the items source changes, ItemsSource is already the new list but the children
+            // are still the old ones, so the index may lie past them.
             var oldChildIndex = ItemsSource.IndexOf(oldSelectedObject);
-            if (oldChildIndex != -1)
+            if (oldChildIndex != -1 && oldChildIndex < ItemsLayoutInstance.Children.Count)
             {
                ((ItemsLayoutInstance.Children[oldChildIndex].BindingContext as SelectableWrapper)).IsSelected = false;
             }

@@ -55,6 +55,12 @@ namespace SolneDex.Tests
                 control.ItemsSource = new List<string> { "c", "d" };
                 Assert.Null(control.SelectedItem);
                 Assert.Equal(new[] { false, false }, Flags());
+                control.SelectedItem = "d";
+                control.ItemsSource = null;
+                Assert.Null(control.SelectedItem);
+                control.SelectedItem = "a";
+                control.ItemsSource = new List<string> { "a" };
+                Assert.Equal(new[] { false }, Flags());
             }
         }
 
