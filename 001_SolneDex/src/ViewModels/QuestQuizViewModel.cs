@@ -3,6 +3,7 @@ using SolneDex.Models.Questions;
 using SolneDex.Models.Users;
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 
 namespace SolneDex.ViewModels
@@ -11,6 +12,7 @@ namespace SolneDex.ViewModels
     {
         private int score;
         private double questionScore;
+        private PropertyChangedEventHandler questionScoreUpdater;
 
         public QuestQuizViewModel(QuestProgramViewModel quest)
         {
@@ -96,8 +98,10 @@ namespace SolneDex.ViewModels
             Stopwatch.Reset();
             Stopwatch.Start();
 
-            // Recomputes the live question score on each stopwatch change.
-            Stopwatch.PropertyChanged += (o, e) =>
+            // Recomputes the live question score on each stopwatch change. The previous question's
+            // handler is removed first, so one handler runs per tick.
+            Stopwatch.PropertyChanged -= questionScoreUpdater;
+            questionScoreUpdater = (o, e) =>
             {
                 // IsAnswerCorrect is nullable. Only an explicit false zeroes the score; while
                 // unanswered, the timed value is shown.
@@ -112,6 +116,7 @@ namespace SolneDex.ViewModels
                     QuestionScore = 60 + bonus;
                 }
             };
+            Stopwatch.PropertyChanged += questionScoreUpdater;
         }
 
         protected override void OnQuestionStopped()
