@@ -1,5 +1,5 @@
 -- Content of f_content.db: small invented sample data. The build turns this script into the
--- database with sqlite3; Database.PreparAsync then moves fiat_questions and fiat_answers into the
+-- database with sqlite3; Database.PrepareAsync then moves fiat_questions and fiat_answers into the
 -- questions and answers tables.
 CREATE TABLE programs (id TEXT PRIMARY KEY, short_id TEXT, name TEXT, description TEXT);
 CREATE TABLE topics (id TEXT, program_id TEXT, number INTEGER, name TEXT, from_event TEXT, to_event TEXT, status TEXT);

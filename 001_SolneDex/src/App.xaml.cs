@@ -56,7 +56,7 @@ namespace SolneDex
         {
             try
             {
-                await Database.PreparAsync();
+                await Database.PrepareAsync();
                 // Runs only after database preparation has completed.
                 SessionViewModel.GlobalSession.Refresh();
 

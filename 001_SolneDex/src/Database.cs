@@ -16,7 +16,7 @@ namespace SolneDex
         public static SQLiteConnection QuestionsConnection { get; private set; }
         public static SQLiteConnection UsersConnection { get; private set; }
 
-        public static async Task PreparAsync()
+        public static async Task PrepareAsync()
         {
             // The bundled content file is copied under a different name, so the working copy can
             // be deleted and replaced without touching the deployed one.
@@ -92,7 +92,7 @@ namespace SolneDex
             }
             catch (Exception e)
             {
-                // Errors are shown to the user rather than rethrown, so PreparAsync carries on and
+                // Errors are shown to the user rather than rethrown, so PrepareAsync carries on and
                 // opens the users database.
                 await Application.Current.MainPage.DisplayAlert("DB Error", e.Message, "OK");
             }

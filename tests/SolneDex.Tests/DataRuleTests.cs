@@ -19,10 +19,10 @@ namespace SolneDex.Tests
             {
                 var count = Database.QuestionsConnection.Table<Question>().Count();
                 Database.QuestionsConnection.Execute("DELETE FROM questions WHERE id = 1");
-                await Database.PreparAsync();
+                await Database.PrepareAsync();
                 Assert.Equal(count - 1, Database.QuestionsConnection.Table<Question>().Count());
                 Database.QuestionsConnection.Execute("UPDATE version SET database = 1");
-                await Database.PreparAsync();
+                await Database.PrepareAsync();
                 Assert.Equal(count, Database.QuestionsConnection.Table<Question>().Count());
                 Assert.Equal(Database.CurrentDbVersion, Database.QuestionsConnection.Table<Models.Questions.Version>().Single().Database);
             }
