@@ -30,7 +30,7 @@ namespace SolneDex.ViewModels
         protected override void RecordAttempt()
         {
             // The attempt is counted and saved on the topic's score set.
-            this.Topic.ScoreSet.MakeAttemmpt();
+            this.Topic.ScoreSet.MakeAttempt();
         }
     }
 }

@@ -52,7 +52,7 @@ namespace SolneDex.ViewModels
             }
         }
 
-        public void MakeAttemmpt()
+        public void MakeAttempt()
         {
             // Attempts are saved at once, separately from Save, which writes the scores.
             this.Model.Attempts++;
