@@ -55,7 +55,7 @@ namespace ItemsControl
          get { return (Layout<View>)Content; }
       }
 
-      private void RegenerateItmes()
+      private void RegenerateItems()
       {
          if (ItemsLayout != null)
          {
@@ -97,7 +97,7 @@ namespace ItemsControl
 
       protected virtual void OnItemsSourceChanged(EventArgs e)
       {
-         RegenerateItmes();
+         RegenerateItems();
       }
    }
 }
