@@ -70,7 +70,7 @@ namespace SolneDex.ViewModels
             {
                 // The lists are merged and reshuffled so that questions of different levels are
                 // interleaved, not grouped.
-                return lists.SelectMany(list => list).OrderBy(questions => Guid.NewGuid()).ToList();
+                return lists.SelectMany(list => list).OrderBy(question => Guid.NewGuid()).ToList();
             }
 
             // Each degree sets a mix of question levels, 12 questions in all. Degrees outside 1 to

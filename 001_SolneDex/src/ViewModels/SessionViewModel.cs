@@ -80,10 +80,10 @@ namespace SolneDex.ViewModels
 			// list.
 			if (isInitializing)
 			{
-				var soundManager = DependencyService.Get<ISoundPlayerFactory>();
+				var soundPlayerFactory = DependencyService.Get<ISoundPlayerFactory>();
 
-				successSound = soundManager.Create("fs_sound_correct.mp3");
-				failureSound = soundManager.Create("fs_sound_incorrect.mp3");
+				successSound = soundPlayerFactory.Create("fs_sound_correct.mp3");
+				failureSound = soundPlayerFactory.Create("fs_sound_incorrect.mp3");
 
 				ProgramChoices =
 					SolneDex.Models.Questions.Program.GetAll()
@@ -92,9 +92,9 @@ namespace SolneDex.ViewModels
 
 				// Each preview is refreshed after the list is assigned, so bindings see the list
 				// before its items fill in.
-				foreach (var programModel in ProgramChoices)
+				foreach (var program in ProgramChoices)
 				{
-					programModel.Refresh();
+					program.Refresh();
 				}
 			}
 		}

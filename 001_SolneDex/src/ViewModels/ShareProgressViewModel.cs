@@ -16,9 +16,9 @@ namespace SolneDex.ViewModels
             {
                 this.Programs = SolneDex.Models.Questions.Program.GetAll().Select(program => new HumanReadableProgressProgramViewModel(program)).ToList();
             }
-            foreach (var model in this.Programs)
+            foreach (var program in this.Programs)
             {
-                model.Refresh();
+                program.Refresh();
             }
         }
 

@@ -36,15 +36,15 @@ namespace SolneDex.ViewModels
 			}
 		}
 
-		private string studyPagePath;
+		private string studyPageSubPath;
 		private bool hasStudyPage;
 
 		public string StudyPageSubPath
 		{
-			get { return studyPagePath; }
+			get { return studyPageSubPath; }
 			private set
 			{
-				studyPagePath = value;
+				studyPageSubPath = value;
 				NotifyPropertyChanged(nameof(StudyPageSubPath));
 			}
 		}

@@ -12,13 +12,13 @@ namespace SolneDex.Views
         {
             base.OnChildAdded(child);
             // Throws InvalidCastException if a child that is not a View is added.
-            View cView = (View)child;
+            View view = (View)child;
             ColumnDefinitions.Add(new ColumnDefinition()); //Add a column definition to accommodate child
             SetColumn(child, ColumnDefinitions.Count - 1); //Set this child to that column
             // Spanning into the column the next child will get makes each child overlap its
             // successor, each one column further right.
             SetColumnSpan(child, 2); //Span the child across two columns
-            cView.HorizontalOptions = LayoutOptions.Start; //Force thr child to be on the left
+            view.HorizontalOptions = LayoutOptions.Start; //Force thr child to be on the left
         }
     }
 }

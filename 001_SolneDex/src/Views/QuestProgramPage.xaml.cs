@@ -38,8 +38,8 @@ namespace SolneDex.Views
         {
             await ViewModel.DoOnceAsync(async () =>
             {
-                var quizPage = new ProgramPage();
-                await Navigation.PushAsync(quizPage);
+                var programPage = new ProgramPage();
+                await Navigation.PushAsync(programPage);
             });
         }
 

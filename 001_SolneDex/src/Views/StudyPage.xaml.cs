@@ -82,9 +82,9 @@ namespace SolneDex.Views
                 await fileHelper.CopyDeploymentFile(resourcePath, copyPath);
                 // The copy sits in external cache under its bare file name, so two resources with
                 // the same name overwrite each other.
-                var pdfuri = Android.Net.Uri.FromFile(new Java.IO.File(copyPath));
+                var resourceUri = Android.Net.Uri.FromFile(new Java.IO.File(copyPath));
                 var intent = new Android.Content.Intent(Android.Content.Intent.ActionView);
-                intent.SetDataAndType(pdfuri, mimeType);
+                intent.SetDataAndType(resourceUri, mimeType);
                 // Started from the application context, not an activity, so it needs a new task.
                 intent.AddFlags(Android.Content.ActivityFlags.NewTask);
                 Android.App.Application.Context.StartActivity(intent);
