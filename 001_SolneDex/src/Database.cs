@@ -41,7 +41,6 @@ namespace SolneDex
                 // Every handle to the file has to be released before it is deleted; the async pool
                 // is reset so no pooled connection keeps the old file open.
                 QuestionsConnection.Close();
-                QuestionsConnection.Close();
                 QuestionsConnection = null;
                 SQLiteAsyncConnection.ResetPool();
 
