@@ -50,7 +50,7 @@ namespace ItemsControl
             var oldChildIndex = ItemsSource.IndexOf(oldSelectedObject);
             if (oldChildIndex != -1 && oldChildIndex < ItemsLayoutInstance.Children.Count)
             {
-               ((ItemsLayoutInstance.Children[oldChildIndex].BindingContext as SelectableWrapper)).IsSelected = false;
+               (ItemsLayoutInstance.Children[oldChildIndex].BindingContext as SelectableWrapper).IsSelected = false;
             }
          }
          if (newSelectedObject != null)
@@ -58,7 +58,7 @@ namespace ItemsControl
             var newChildIndex = ItemsSource.IndexOf(newSelectedObject);
             if (newChildIndex != -1)
             {
-               ((ItemsLayoutInstance.Children[newChildIndex].BindingContext as SelectableWrapper)).IsSelected = true;
+               (ItemsLayoutInstance.Children[newChildIndex].BindingContext as SelectableWrapper).IsSelected = true;
             }
          }
       }

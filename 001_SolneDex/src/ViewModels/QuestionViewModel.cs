@@ -88,8 +88,7 @@ namespace SolneDex.ViewModels
 
 			var allAnswers =
 				from answerString in falseAnswers
-				select new AnswerViewModel(answerString, false, this) into answer
-				select answer;
+				select new AnswerViewModel(answerString, false, this);
 
 			// The correct answer is added last, then the order is shuffled. Refresh needs at least
 			// three false answers, so four answers in total.
@@ -105,7 +104,7 @@ namespace SolneDex.ViewModels
 			// Draws up to three wrong answers from the same category and subcategory, excluding
 			// the correct answer text.
 			var answerModels = Database.QuestionsConnection.Query<Answer>(
-				$"SELECT * FROM answers WHERE acat = ? AND acatsub = ? AND answer != ? ORDER BY RANDOM() LIMIT 3",
+				"SELECT * FROM answers WHERE acat = ? AND acatsub = ? AND answer != ? ORDER BY RANDOM() LIMIT 3",
 				Model.AnswerCategory, Model.AnswerSubCategory, Model.Answer);
 
 			// If the subcategory is short, the rest come from other subcategories of the same

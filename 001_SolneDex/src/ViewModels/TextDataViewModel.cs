@@ -9,8 +9,7 @@ namespace SolneDex.ViewModels
 		/// </summary>
 		public static string GetText(string tag)
 		{
-			var text = TextData.GetFirstOrDefault(tag);
-			return text?.Text;
+			return TextData.GetFirstOrDefault(tag)?.Text;
 		}
 	}
 }

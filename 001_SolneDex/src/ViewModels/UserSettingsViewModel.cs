@@ -14,7 +14,7 @@ namespace SolneDex.ViewModels
 			// Without a current user, settings get a null user name, and Save then never writes
 			// them.
 			Model = SessionViewModel.GlobalSession.User?.Model.GetSettings()
-			?? new UserSettings((string)null);
+			?? new UserSettings(null);
 		}
 
 		public UserSettings Model { get; private set; }
