@@ -1,9 +1,12 @@
-#pragma warning disable 1591
+using System;
+using SolneDex.ViewModels;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
 namespace SolneDex.Views
 {
-	[global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-	public partial class PurchasePage : global::Xamarin.Forms.ContentPage
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class PurchasePage : ContentPage
 	{
 		public PurchasePage()
 		{
@@ -11,9 +14,9 @@ namespace SolneDex.Views
 			InitializeComponent();
 		}
 
-		public global::SolneDex.ViewModels.PurchaseViewModel ViewModel { get; } = new global::SolneDex.ViewModels.PurchaseViewModel();
+		public PurchaseViewModel ViewModel { get; } = new PurchaseViewModel();
 
-		void PurchaseButton_Clicked(object sender, global::System.EventArgs e)
+		void PurchaseButton_Clicked(object sender, EventArgs e)
 		{
 			ViewModel.GetPurchasesButton_Clicked(sender, e);
 		}
