@@ -8,7 +8,7 @@ using Xunit;
 
 namespace SolneDex.Tests
 {
-    /// <summary>Job 18, the ItemsControl library, and the debouncer the pages use.</summary>
+    /// <summary>The ItemsControl library, and the debouncer the pages use.</summary>
     public class ControlTests
     {
         static DataTemplate NameTemplate => new DataTemplate(() =>

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace SolneDex.Tests
 {
-    /// <summary>Jobs 2 to 7: log in, add, edit and delete users, the menu and the programs.</summary>
+    /// <summary>Log in, add, edit and delete users, the menu and the programs.</summary>
     public class UserJobTests
     {
         [Fact]
